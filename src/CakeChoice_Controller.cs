@@ -67,8 +67,7 @@ public class CakeChoice_Controller : MonoBehaviour {
                 Fade_Controller.next_scene_id = "stageselect";
             }
             Fade_Controller.fade_flag = 2;
+            GameObject.Find("Button_SoundObject").GetComponent<AudioSource>().Play();
         }
-        // This sound sits outside the fade check, so Cake3 clicks even while a fade is running.
-        GameObject.Find("Button_SoundObject").GetComponent<AudioSource>().Play();
     }
 }

@@ -5,11 +5,7 @@ public class FlashingObject_Controller : MonoBehaviour
 {
 	float objecttime;				//時間計測用
 	float objectflashtime;			//フラッシュのレインがタイミングの調整用
-	/// <summary>
-	/// Static, so every flashing object shares one counter. Two objects flashing at once step the
-	/// count together.
-	/// </summary>
-	static int objectflashtimecount;//フラッシュのレインタイミングが3回行われたらオブジェクト基の変更を行う
+	int objectflashtimecount;//フラッシュのレインタイミングが3回行われたらオブジェクト基の変更を行う
 
 	public float interval;			//物体が光るまでの周期
 	int flag;						//フラッシングオブジェクトのアクティブ時間再確認

@@ -18,9 +18,8 @@ public class MoveObject2_Controller : MonoBehaviour {
 	void Start () {
 		flag = 0;
 		MoveSpeed2 = MoveSpeed;
-		// Made kinematic from the start so that setting velocity does not move it, and collisions
-		// do not push it, since a kinematic body ignores both.
-		GetComponent<Rigidbody>().isKinematic = true;
+		// Left free to move, so the velocity set in FixedUpdate moves it until a limit is passed.
+		GetComponent<Rigidbody>().isKinematic = false;
 	}
 
 	void FixedUpdate () {

@@ -152,17 +152,17 @@ public class PlayerRemake_Controller : MonoBehaviour
 
         for (int count = 0; count < cake_num; count++)
         {
-            if (cakeid <= 0)
+            if (Player_Controller.cakeid <= 0)
             {
                 tmpobjchk[count].GetComponent<MeshFilter>().mesh = Cake1;
                 tmpobjchk[count].GetComponent<MeshRenderer>().material = Cake1_Mat;
             }
-            else if (cakeid == 1)
+            else if (Player_Controller.cakeid == 1)
             {
                 tmpobjchk[count].GetComponent<MeshFilter>().mesh = Cake2;
                 tmpobjchk[count].GetComponent<MeshRenderer>().material = Cake2_Mat;
             }
-            else if (cakeid >= 2)
+            else if (Player_Controller.cakeid >= 2)
             {
                 tmpobjchk[count].GetComponent<MeshFilter>().mesh = Cake3;
                 tmpobjchk[count].GetComponent<MeshRenderer>().material = Cake3_Mat;
@@ -582,7 +582,7 @@ public class PlayerRemake_Controller : MonoBehaviour
 
 			// Adds a share of the moving platform's speed so the player is carried; horizontal
 			// velocity is then damped by 5% each step to cap drift.
-			GetComponent<Rigidbody>().velocity += MoveObject_Controller.MoveSpeed3 / 15;
+			GetComponent<Rigidbody>().velocity += (MoveObject_Controller.MoveSpeed3 + MoveObject2_Controller.MoveSpeed3) / 15;
 			GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x * 0.95f, GetComponent<Rigidbody>().velocity.y, GetComponent<Rigidbody>().velocity.z * 0.95f);
 
 			//プレイヤーを回転させる
@@ -607,7 +607,7 @@ public class PlayerRemake_Controller : MonoBehaviour
 		//													ステージスタート完了	かつステージクリアしている	かつポーズ中ではない
 		if (missflag == 0 && stagestartflag == 1 && stageclearflag == 1 && pauseflag == 0)
 		{
-			GetComponent<Rigidbody>().velocity += MoveObject_Controller.MoveSpeed3 / 15;
+			GetComponent<Rigidbody>().velocity += (MoveObject_Controller.MoveSpeed3 + MoveObject2_Controller.MoveSpeed3) / 15;
 			GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x * 0.95f, GetComponent<Rigidbody>().velocity.y, GetComponent<Rigidbody>().velocity.z * 0.95f);
 			GetComponent<Rigidbody>().angularVelocity = new Vector3(0, GetComponent<Rigidbody>().angularVelocity.y * 0.9f, 0);
 

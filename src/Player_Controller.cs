@@ -891,7 +891,7 @@ public class Player_Controller : MonoBehaviour
 
             // Platform movement is added, then horizontal speed is cut by 5% per physics step,
             // which acts as ground friction.
-            GetComponent<Rigidbody>().velocity += MoveObject_Controller.MoveSpeed3 / 15;
+            GetComponent<Rigidbody>().velocity += (MoveObject_Controller.MoveSpeed3 + MoveObject2_Controller.MoveSpeed3) / 15;
             GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x * 0.95f,
                 GetComponent<Rigidbody>().velocity.y, GetComponent<Rigidbody>().velocity.z * 0.95f);
             GetComponent<Rigidbody>().AddTorque(0f, add_rotation.y, 0f);
@@ -1032,7 +1032,7 @@ public class Player_Controller : MonoBehaviour
         // comes to a stop.
         if (missflag == 0 && stagestartflag == 1 && stageclearflag == 1 && pauseflag == 0)
         {
-            GetComponent<Rigidbody>().velocity += MoveObject_Controller.MoveSpeed3 / 15;
+            GetComponent<Rigidbody>().velocity += (MoveObject_Controller.MoveSpeed3 + MoveObject2_Controller.MoveSpeed3) / 15;
             GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x * 0.95f,
                 GetComponent<Rigidbody>().velocity.y, GetComponent<Rigidbody>().velocity.z * 0.95f);
             GetComponent<Rigidbody>().angularVelocity = new Vector3(0, GetComponent<Rigidbody>().angularVelocity.y * 0.9f, 0);
@@ -1397,7 +1397,7 @@ public class Player_Controller : MonoBehaviour
 
     /// <summary>
     /// Damage gives 1 second of invulnerability. Stages up to 50 lose one life per hit. Stages
-    /// above 50 end the run in one hit and do not update the life image here.
+    /// above 50 end the run in one hit.
     /// </summary>
     private void Damage()
     {
@@ -1412,15 +1412,15 @@ public class Player_Controller : MonoBehaviour
                 {
                     nowlife = 0;
                 }
-
-                var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-                wk_vec1.x = nowlife / 4.0f;
-                life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
             }
             else
             {
                 nowlife = 0;
             }
+
+            var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
+            wk_vec1.x = nowlife / 4.0f;
+            life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
 
             if (nowlife == 0)
             {
