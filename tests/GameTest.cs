@@ -34,6 +34,7 @@ public abstract class GameTest : IDisposable
         PlayerRemake_Controller.stagestartflag = PlayerRemake_Controller.stageclearflag = PlayerRemake_Controller.missflag = PlayerRemake_Controller.pauseflag = 0;
         Player_Controller.cannon_was_used = Player_Controller.timestopflag = 0;
         MoveObject_Controller.MoveSpeed3 = MoveObject2_Controller.MoveSpeed3 = Vector3.zero;
+        BossKilledBlock_Controller.flag = SlotDoor_Controller.flag = 0;
     }
 
     public void Dispose()
