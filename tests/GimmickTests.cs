@@ -119,7 +119,8 @@ public class GimmickTests : GameTest
         Player_Controller.missflag = 1;
         EngineHost.Seconds(1.2f);
         Assert.True(body.isKinematic);
-        EngineHost.Seconds(2f);
+        Assert.Equal(bottom, go.transform.position.y);
+        EngineHost.Seconds(1f);
         Assert.Equal(bottom, go.transform.position.y);
     }
 

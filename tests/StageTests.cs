@@ -433,7 +433,10 @@ public class StageTests : GameTest
         Assert.InRange(balls.Length, 9, 11);
         Assert.InRange(balls[0].GetComponent<Rigidbody>().velocity.z, 16.6f, 16.7f);
         Assert.True(balls[0].transform.position.z > 1f);
-        EngineHost.Seconds(4.1f);
+        EngineHost.Seconds(3.9f);
+        Assert.True(cannons[0].GetComponent<MeshRenderer>().enabled);
+        Assert.InRange(GameObject.FindGameObjectsWithTag("ball").Length, 48, 50);
+        EngineHost.Seconds(0.2f);
         Assert.Empty(GameObject.FindGameObjectsWithTag("ball"));
         Assert.False(cannons[0].GetComponent<MeshRenderer>().enabled);
         Assert.False(cannons[0].GetComponent<BoxCollider>().enabled);
