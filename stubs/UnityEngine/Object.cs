@@ -23,8 +23,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go) go.DestroyTree();
-            else if (obj is Component c && !IsNull(c)) { c.destroyed = true; c.gameObject.components.Remove(c); }
+            ((GameObject)obj).DestroyTree();
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -72,7 +71,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -164,7 +162,6 @@ namespace UnityEngine
 
         public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
         public Transform root => parent == null ? this : parent.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
 

@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum ForceMode { Force, Impulse, VelocityChange }
+    public enum RigidbodyConstraints { None }
+    public enum CollisionDetectionMode { Discrete, ContinuousDynamic }
 
     public class PhysicMaterial : Object
     {
@@ -37,7 +37,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: return f / mass * step;
-                case ForceMode.Acceleration: return f * step;
                 case ForceMode.Impulse: return f / mass;
                 default: return f;
             }

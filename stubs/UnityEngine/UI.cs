@@ -98,7 +98,7 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public class PostProcessLayer : Behaviour
     {
-        public enum Antialiasing { None, FastApproximateAntialiasing, SubpixelMorphologicalAntialiasing, TemporalAntialiasing }
+        public enum Antialiasing { None, FastApproximateAntialiasing }
 
         public Antialiasing antialiasingMode;
     }
