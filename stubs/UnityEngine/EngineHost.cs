@@ -44,7 +44,7 @@ namespace UnityEngine
             toStart.RemoveAll(c => c.destroyed);
             List<Component> awaking = toAwake.Where(c => !c.destroyed && c.gameObject.activeInHierarchy).ToList();
             toAwake.RemoveAll(awaking.Contains);
-            foreach (Component c in awaking) Call(c, "Awake", null);
+            foreach (Component c in awaking) if (!c.destroyed) Call(c, "Awake", null);
             toStart.AddRange(awaking);
             List<Component> starting = toStart.Where(Live).ToList();
             toStart.RemoveAll(starting.Contains);
