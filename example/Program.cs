@@ -6,9 +6,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 SceneManager.LoadScene("titlescreen");
+string[] texts = new[] { "Text_GameTitle", "Text_Beginning", "Text_Continuation", "Text_Option", "Text_Copyright", "Text_Information" };
 
 new GameObject("FadePanel").AddComponent<Image>();
-foreach (string name in new[] { "Text_GameTitle", "Text_Beginning", "Text_Continuation", "Text_Option", "Text_Copyright", "Text_Information" })
+foreach (string name in texts)
     new GameObject(name).AddComponent<Text>();
 new GameObject("ErrorSaveData").AddComponent<Text>().enabled = false;
 foreach (string name in new[] { "Button_Beginning", "Button_Continuation", "Button_Option" })
@@ -26,7 +27,7 @@ TitleScene_Controller title = scene.AddComponent<TitleScene_Controller>();
 
 do EngineHost.Frame(); while (Fade_Controller.fade_flag == 0);
 
-foreach (string name in new[] { "Text_GameTitle", "Text_Beginning", "Text_Continuation", "Text_Option", "Text_Copyright", "Text_Information" })
+foreach (string name in texts)
     System.Console.WriteLine(GameObject.Find(name).GetComponent<Text>().text);
 if (GameObject.Find("ErrorSaveData").GetComponent<Text>().enabled)
     System.Console.WriteLine(GameObject.Find("ErrorSaveData").GetComponent<Text>().text);

@@ -287,26 +287,27 @@ public class EnemyBossTests : GameTest
         KillsAt(boss, 1200, "hugecoppa_particle");
     }
 
-    static GameObject Ghost(out Light light)
+    // The beam prefab is tagged so that its copies can be found.
+    static GameObject Ghost(out Light light, out GameObject beam)
     {
         GameObject go = Arena("huge-eye-ghost", "huge-eye-ghost_particle");
         go.transform.position = new Vector3(0f, 0f, 0f);
         new GameObject("beam_gen").transform.SetParent(go.transform, false);
         Add<ParticleSystem>("huge-eye-ghost-ex_particle");
         light = go.GetComponent<Light>();
+        beam = Add<MeshRenderer>("beam_prefab", "boss_beam").gameObject;
         return go;
     }
 
-    // The beam prefab is tagged so that its copies can be found.
     static GameObject[] BeamObjects() => GameObject.FindGameObjectsWithTag("boss_beam").Where(o => o.name == "huge-eye-ghost-beam").ToArray();
     static int Beams() => BeamObjects().Length;
 
     [Fact]
     public void J22_Boss3HoldsFireUntilACannonIsUsedThenAimsBeamsInBurstsOf20()
     {
-        GameObject go = Ghost(out Light light);
+        GameObject go = Ghost(out Light light, out GameObject beam);
         Boss3_Controller boss = Clips(go.AddComponent<Boss3_Controller>());
-        boss.obj_beam = Add<MeshRenderer>("beam_prefab", "boss_beam").gameObject;
+        boss.obj_beam = beam;
         Player_Controller.stagestartflag = 1;
         EngineHost.Seconds(2f);
         Assert.Equal(180f, go.transform.eulerAngles.y, 3);
@@ -314,11 +315,11 @@ public class EnemyBossTests : GameTest
         Player_Controller.cannon_was_used = 1;
         EngineHost.Seconds(0.3f);
         Assert.Equal(1, Beams());
-        GameObject beam = GameObject.Find("huge-eye-ghost-beam");
-        Vector3 v = beam.GetComponent<Rigidbody>().velocity;
+        GameObject shot = GameObject.Find("huge-eye-ghost-beam");
+        Vector3 v = shot.GetComponent<Rigidbody>().velocity;
         Assert.Equal(-10f, v.z, 2);
         Assert.Equal(0f, v.x, 2);
-        Assert.False(beam.GetComponent<Rigidbody>().useGravity);
+        Assert.False(shot.GetComponent<Rigidbody>().useGravity);
         EngineHost.Seconds(19 * 0.27f + 0.1f);
         Assert.Equal(20, Beams());
         EngineHost.Seconds(5f);
@@ -334,9 +335,9 @@ public class EnemyBossTests : GameTest
     [Fact]
     public void J23_Boss4FiresHeavyShotsAtHalfHpWhileThePlayerIsFar()
     {
-        GameObject go = Ghost(out Light light);
+        GameObject go = Ghost(out Light light, out GameObject beam);
         Boss4_Controller boss = Clips(go.AddComponent<Boss4_Controller>());
-        boss.obj_beam = Add<MeshRenderer>("beam_prefab", "boss_beam").gameObject;
+        boss.obj_beam = beam;
         Player_Controller.stagestartflag = 1;
         EngineHost.Seconds(1f);
         Assert.Equal(0, Beams());
