@@ -97,7 +97,7 @@ public class Boss4_Controller : MonoBehaviour
                         beam_flag = 0;
                     }
                 }
-                else if (beam_flag == 4)
+                else if (beam_flag == 2 || beam_flag == 4)
                 {
                     beam_flag = 0;
                 }

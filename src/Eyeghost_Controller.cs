@@ -34,7 +34,7 @@ public class Eyeghost_Controller : MonoBehaviour
 	void Update()
 	{
 		//クリア前かつミス前かつポーズ中以外
-		if (Player_Controller.stagestartflag == 1 && Player_Controller.missflag == 0 && Player_Controller.stageclearflag == 0 && Player_Controller.pauseflag == 0)
+		if ((Player_Controller.stagestartflag == 1 && Player_Controller.missflag == 0 && Player_Controller.stageclearflag == 0 && Player_Controller.pauseflag == 0) || (PlayerRemake_Controller.stagestartflag == 1 && PlayerRemake_Controller.missflag == 0 && PlayerRemake_Controller.stageclearflag == 0 && PlayerRemake_Controller.pauseflag == 0))
 		{
 			//パックマンの方に向く
 			transform.LookAt(obj_pacco.transform);
@@ -68,7 +68,7 @@ public class Eyeghost_Controller : MonoBehaviour
 	void FixedUpdate()
 	{
 		//クリア前かつミス前かつポーズ中以外
-		if (Player_Controller.stagestartflag == 1 && Player_Controller.missflag == 0 && Player_Controller.stageclearflag == 0 && Player_Controller.pauseflag == 0)
+		if ((Player_Controller.stagestartflag == 1 && Player_Controller.missflag == 0 && Player_Controller.stageclearflag == 0 && Player_Controller.pauseflag == 0) || (PlayerRemake_Controller.stagestartflag == 1 && PlayerRemake_Controller.missflag == 0 && PlayerRemake_Controller.stageclearflag == 0 && PlayerRemake_Controller.pauseflag == 0))
 		{
 			//撃った瞬間
 			if (beam_flag == 1)

@@ -77,21 +77,27 @@ public class EnemyBossTests : GameTest
         Assert.False(auto.GetComponent<NavMeshAgent_Controller>().enabled);
     }
 
-    [Fact]
-    public void J18_EyeGhostFacesThePlayerAndFiresABeamThatReturns()
+    static Eyeghost_Controller EyeGhost(out GameObject beam, out Light light)
     {
-        PlayerAt(0f, 0f);
-        GameObject beam = new GameObject("eyeghostbeam") { tag = "beam" };
+        beam = new GameObject("eyeghostbeam") { tag = "beam" };
         beam.transform.position = new Vector3(0f, 0f, 20f);
         beam.AddComponent<Rigidbody>().isKinematic = true;
         beam.AddComponent<MeshRenderer>().enabled = false;
-        Light light = Add<Light>("red_light");
+        light = Add<Light>("red_light");
         light.enabled = false;
         Eyeghost_Controller ghost = Clips(Add<AudioSource>("eyeghost").gameObject.AddComponent<Eyeghost_Controller>());
         ghost.transform.position = new Vector3(0f, 0f, 20f);
         ghost.obj_beam = beam;
         ghost.obj_light = light.gameObject;
         beam.AddComponent<Eyeghostbeam_Controller>().eyeghost = ghost;
+        return ghost;
+    }
+
+    [Fact]
+    public void J18_EyeGhostFacesThePlayerAndFiresABeamThatReturns()
+    {
+        PlayerAt(0f, 0f);
+        Eyeghost_Controller ghost = EyeGhost(out GameObject beam, out Light light);
         Player_Controller.stagestartflag = 1;
 
         EngineHost.Seconds(5f);
@@ -117,6 +123,18 @@ public class EnemyBossTests : GameTest
         EngineHost.Frames(2);
         Assert.Equal(0, ghost.beam_flag);
         Assert.Equal(new Vector3(0f, 0f, 20f), beam.transform.position);
+
+        // In a remake stage the ghost runs on the remake player's flags.
+        EngineHost.Reset();
+        PlayerRemake_Controller remake = Clips(StageScene("remakestage1").AddComponent<PlayerRemake_Controller>());
+        remake.stageid = 1;
+        remake.stagetime_f = 60f;
+        ghost = EyeGhost(out beam, out light);
+        Play();
+        EngineHost.Seconds(5f);
+        EngineHost.Frames(2);
+        Assert.Equal(2, ghost.beam_flag);
+        Assert.Equal(-25f, beam.GetComponent<Rigidbody>().velocity.z, 3);
     }
 
     [Fact]
@@ -350,7 +368,16 @@ public class EnemyBossTests : GameTest
         int before = Beams();
         EngineHost.Seconds(1f);
         Assert.InRange(Beams() - before, 3, 4);
+        // The 110th ball lands the frame before a normal shot, which still fires; heavy shots
+        // follow it.
+        for (int b = Beams(); Beams() == b;) EngineHost.Frame();
+        int gap = 0;
+        for (int b = Beams(); Beams() == b; gap++) EngineHost.Frame();
+        EngineHost.Frames(gap - 1);
+        before = Beams();
         Shoot(boss, 1);
+        Assert.Equal(before + 1, Beams());
+        Assert.Equal(50f, BeamObjects().Last().GetComponent<Rigidbody>().mass);
         before = Beams();
         EngineHost.Seconds(1f);
         Assert.InRange(Beams() - before, 7, 16);
