@@ -126,9 +126,7 @@ public class EnemyBossTests : GameTest
 
         // In a remake stage the ghost runs on the remake player's flags.
         EngineHost.Reset();
-        PlayerRemake_Controller remake = Clips(StageScene("remakestage1").AddComponent<PlayerRemake_Controller>());
-        remake.stageid = 1;
-        remake.stagetime_f = 60f;
+        RemakeStage(1);
         ghost = EyeGhost(out beam, out light);
         Play();
         EngineHost.Seconds(5f);
@@ -370,10 +368,14 @@ public class EnemyBossTests : GameTest
         Assert.InRange(Beams() - before, 3, 4);
         // The 110th ball lands the frame before a normal shot, which still fires; heavy shots
         // follow it.
-        for (int b = Beams(); Beams() == b;) EngineHost.Frame();
-        int gap = 0;
-        for (int b = Beams(); Beams() == b; gap++) EngineHost.Frame();
-        EngineHost.Frames(gap - 1);
+        int FramesToShot()
+        {
+            int frames = 0;
+            for (int b = Beams(); Beams() == b; frames++) EngineHost.Frame();
+            return frames;
+        }
+        FramesToShot();
+        EngineHost.Frames(FramesToShot() - 1);
         before = Beams();
         Shoot(boss, 1);
         Assert.Equal(before + 1, Beams());

@@ -105,6 +105,15 @@ public abstract class GameTest : IDisposable
         return player;
     }
 
+    protected static PlayerRemake_Controller RemakeStage(int stageid)
+    {
+        PlayerRemake_Controller player = Clips(StageScene("remakestage" + stageid).AddComponent<PlayerRemake_Controller>());
+        player.stageid = stageid;
+        player.stagetime_f = 60f;
+        player.missface = new Material();
+        return player;
+    }
+
     // Runs frames until the player's 3 s start has passed.
     protected static void Play()
     {

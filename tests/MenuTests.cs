@@ -206,21 +206,21 @@ public class MenuTests : GameTest
     [Fact]
     public void J6_StageSelectUnlocksSavedStagesAndGoesToTheChosenOne()
     {
-        Button[] buttons = Enumerable.Range(1, 60).Select(i => Add<Button>("Button_Stage" + i)).ToArray();
-        foreach (Button b in buttons) b.interactable = false;
-        SaveData_Controller.save_nowstage = 61;
-        StageSelect_Controller select = Add<StageSelect_Controller>("SceneController");
-        Add<AudioSource>("Button_SoundObject");
-        EngineHost.Frame();
-        Assert.All(buttons, b => Assert.True(b.interactable));
+        // The stage select scene with every button locked and the given stage saved.
+        Button[] Scene(byte saved, out StageSelect_Controller select)
+        {
+            EngineHost.Reset();
+            Button[] locked = Enumerable.Range(1, 60).Select(i => Add<Button>("Button_Stage" + i)).ToArray();
+            foreach (Button b in locked) b.interactable = false;
+            SaveData_Controller.save_nowstage = saved;
+            select = Add<StageSelect_Controller>("SceneController");
+            Add<AudioSource>("Button_SoundObject");
+            EngineHost.Frame();
+            return locked;
+        }
+        Assert.All(Scene(61, out _), b => Assert.True(b.interactable));
 
-        EngineHost.Reset();
-        buttons = Enumerable.Range(1, 60).Select(i => Add<Button>("Button_Stage" + i)).ToArray();
-        foreach (Button b in buttons) b.interactable = false;
-        SaveData_Controller.save_nowstage = 12;
-        select = Add<StageSelect_Controller>("SceneController");
-        Add<AudioSource>("Button_SoundObject");
-        EngineHost.Frame();
+        Button[] buttons = Scene(12, out StageSelect_Controller select);
         Assert.Equal(12, buttons.Count(b => b.interactable));
         Assert.True(buttons[11].interactable);
         Assert.False(buttons[12].interactable);

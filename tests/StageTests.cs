@@ -472,10 +472,7 @@ public class StageTests : GameTest
     public void J16_RemakeStagePlaysWithItsOwnHudJumpAndEnding()
     {
         Player_Controller.cakeid = 1;
-        PlayerRemake_Controller player = Clips(StageScene("remakestage3").AddComponent<PlayerRemake_Controller>());
-        player.stageid = 3;
-        player.stagetime_f = 60f;
-        player.missface = new Material();
+        PlayerRemake_Controller player = RemakeStage(3);
         player.Cake2 = new Mesh();
         Cake();
         GameObject[] cakes = GameObject.FindGameObjectsWithTag("cake");
@@ -535,9 +532,7 @@ public class StageTests : GameTest
         Assert.Equal("stageselect", SceneManager.GetActiveScene().name);
 
         EngineHost.Reset();
-        player = Clips(StageScene("remakestage1").AddComponent<PlayerRemake_Controller>());
-        player.stageid = 1;
-        player.stagetime_f = 60f;
+        player = RemakeStage(1);
         Play();
         player.transform.position = new Vector3(0f, -6f, 0f);
         EngineHost.Frame();
