@@ -42,7 +42,7 @@ namespace UnityEngine
             Input.NextFrame();
             toAwake.RemoveAll(c => c.destroyed);
             toStart.RemoveAll(c => c.destroyed);
-            List<Component> awaking = toAwake.Where(c => !c.destroyed && c.gameObject.activeInHierarchy).ToList();
+            List<Component> awaking = toAwake.Where(c => c.gameObject.activeInHierarchy).ToList();
             toAwake.RemoveAll(awaking.Contains);
             foreach (Component c in awaking) if (!c.destroyed) Call(c, "Awake", null);
             toStart.AddRange(awaking);
