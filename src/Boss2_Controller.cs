@@ -168,6 +168,9 @@ public class Boss2_Controller : MonoBehaviour
 				if (transform.eulerAngles.y - dx > rotspeed) { addrot = -rotspeed2; }
 				if (transform.eulerAngles.y - dx < -rotspeed) { addrot = rotspeed2; }
 
+				//その場で止まって撃つ
+				movement = Vector3.zero;
+
 				// Counts seconds between volleys; FixedUpdate fires once it reaches 0.1 s.
 				cannon_count += Time.deltaTime;
 			}

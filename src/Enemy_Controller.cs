@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -98,7 +99,7 @@ public class Enemy_Controller : MonoBehaviour
 			if (Player_Controller.stagestartflag == 1 || PlayerRemake_Controller.stagestartflag == 1)
 			{
 				// クリア前または一時停止中以外は移動する
-				if ((Player_Controller.stageclearflag == 0 || PlayerRemake_Controller.stageclearflag == 0) && (Player_Controller.pauseflag == 0 || PlayerRemake_Controller.pauseflag == 0))
+				if ((Player_Controller.stageclearflag == 0 && PlayerRemake_Controller.stageclearflag == 0) && (Player_Controller.pauseflag == 0 && PlayerRemake_Controller.pauseflag == 0))
 				{
 					// 倒されていない時のフレーム更新時の処理
 					if (killflag == 0)
@@ -158,7 +159,7 @@ public class Enemy_Controller : MonoBehaviour
 							jumpflag = 1;
 						}
 						// 壁を越えた後、床についたらジャンプ可能
-						if (Physics.CheckSphere(transform.position, spherescale) && jumpflag == 1 && forwardhit)
+						if (Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject) && jumpflag == 1 && forwardhit)
 						{
 							jumpflag = 0;
 						}
@@ -286,7 +287,7 @@ public class Enemy_Controller : MonoBehaviour
 			if (Player_Controller.stagestartflag == 1 || PlayerRemake_Controller.stagestartflag == 1)
 			{
 				//クリア前かつポーズ中以外
-				if ((Player_Controller.stageclearflag == 0 || PlayerRemake_Controller.stageclearflag == 0) && (Player_Controller.pauseflag == 0 || PlayerRemake_Controller.pauseflag == 0))
+				if ((Player_Controller.stageclearflag == 0 && PlayerRemake_Controller.stageclearflag == 0) && (Player_Controller.pauseflag == 0 && PlayerRemake_Controller.pauseflag == 0))
 				{
 					//倒されていない
 					if (killflag == 0)
@@ -324,14 +325,15 @@ public class Enemy_Controller : MonoBehaviour
 								//引っ掛かったらまたジャンプするのでそこだけカバーすればOK
 								if (Player_Controller.missflag == 0)
 								{
-									GetComponent<Rigidbody>().AddForce(0.0f, 7.0f, 0.0f, ForceMode.VelocityChange);
+									GetComponent<Rigidbody>().velocity += new Vector3(0.0f, 7.0f, 0.0f);
 									jumpflag = 1;
 								}
 
 								//上昇速度を制限する
 								Vector3 et_vec3 = GetComponent<Rigidbody>().velocity;
 								// Caps the upward speed at 7 so repeated balloon pushes cannot
-								// pile up.
+								// pile up; the push above is added to velocity at once, so the cap
+								// sees it.
 								if (et_vec3.y > 7.0f)
 								{
 									et_vec3.y = 7.0f;

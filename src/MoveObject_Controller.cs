@@ -49,8 +49,8 @@ public class MoveObject_Controller : MonoBehaviour
 	/// </summary>
 	private bool ridestart2;
 	/// <summary>
-	/// Set once the player touches the platform in mode 1 and never cleared, so after the first
-	/// touch the platform keeps cycling on its timer.
+	/// Set when the player touches the platform in mode 1 and cleared while it stops at a limit, so
+	/// each touch sends it on one more trip after its interval.
 	/// </summary>
 	private bool ridestart3;
 
@@ -359,6 +359,7 @@ public class MoveObject_Controller : MonoBehaviour
 							GetComponent<Rigidbody> ().isKinematic = true;
 
 							GetComponent<AudioSource> ().Pause ();
+							ridestart3 = false;
 						}
 					}
 				}

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -462,9 +463,9 @@ public class PlayerRemake_Controller : MonoBehaviour
 			if (Input.GetKey(KeyCode.DownArrow)) { nowspeed -= 4.2f * Time.deltaTime * 60; }
 			if (Input.GetKey(KeyCode.LeftArrow)) { add_rotation.y -= 3 * Time.deltaTime * 60; }
 			if (Input.GetKey(KeyCode.RightArrow)) { add_rotation.y += 3 * Time.deltaTime * 60; }
-			// Jump needs a ground overlap within spherescale of the pivot and jumpflag 0; the
-			// impulse itself is applied in FixedUpdate.
-			if (Input.GetKeyDown(KeyCode.Z) && jumpflag == 0 && Physics.CheckSphere(transform.position, spherescale))
+			// Jump needs a collider other than the player's own within spherescale of the pivot and
+			// jumpflag 0; the impulse itself is applied in FixedUpdate.
+			if (Input.GetKeyDown(KeyCode.Z) && jumpflag == 0 && Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject))
 			{
 				jumpflag = 1;
 
@@ -493,7 +494,7 @@ public class PlayerRemake_Controller : MonoBehaviour
 
 		//プレイヤー着地判定
 		if (GetComponent<Rigidbody>().velocity.y < - 5e-6f && jumpflag == 0) { jumpflag = 2; }
-		if (jumpflag == 2 && Physics.CheckSphere(transform.position, spherescale)) { jumpflag = 0; }
+		if (jumpflag == 2 && Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject)) { jumpflag = 0; }
 
 		//プレイヤー回転値を丸める
 		if (add_rotation.y > 10) { add_rotation.y = 10; }

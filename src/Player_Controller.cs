@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -707,10 +708,9 @@ public class Player_Controller : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.Z))
                 if (balloonflag == 0)
                 {
-                    // A ground jump needs the ground sphere to touch something and the 0.33-second
-                    // cooldown to have run out. CheckSphere hits any collider, including the
-                    // player's own.
-                    if (jumpflag == 0 && Physics.CheckSphere(transform.position, spherescale) && jumptime == 0)
+                    // A ground jump needs the ground sphere to touch a collider other than the
+                    // player's own and the 0.33-second cooldown to have run out.
+                    if (jumpflag == 0 && Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject) && jumptime == 0)
                     {
                         jumpflag = 1; //普通にジャンプ
                         jumptime = 0.33f;
@@ -760,7 +760,7 @@ public class Player_Controller : MonoBehaviour
             jumpflag = 2; //ジャンプ中
         }
 
-        if (jumpflag == 2 && Physics.CheckSphere(transform.position, spherescale))
+        if (jumpflag == 2 && Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject))
         {
             jumpflag = 0; //ジャンプ終了（着地済）
         }

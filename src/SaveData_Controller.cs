@@ -58,7 +58,11 @@ public class SaveData_Controller: MonoBehaviour {
 	public static void LoadSaveData () {
 
 		int i;
-		BinaryReader reader = new BinaryReader (File.OpenRead (save_filename));
+		// Read whole and padded with zeros to the 48 bytes of a save, so a short file goes through
+		// the checks below instead of failing a read past its end.
+		byte[] data = File.ReadAllBytes (save_filename);
+		System.Array.Resize (ref data, System.Math.Max (data.Length, 48));
+		BinaryReader reader = new BinaryReader (new MemoryStream (data));
 		byte[] header = reader.ReadBytes (8);
 
 		if (Encoding.ASCII.GetString (header, 0, 8) == "CPGDSAVE") {			// Check signature

@@ -57,9 +57,17 @@ public class EnemyBossTests : GameTest
 
         GameObject wall = Solid("wall");
         wall.transform.position = coppa.transform.Find("coppa_forward").position;
-        EngineHost.Frames(2);
+        Solid("floor").transform.position = coppa.transform.position + new Vector3(0f, -0.6f, 0f);
+        EngineHost.Frames(4);
         Assert.Equal(8f, body.velocity.y);
         Object.Destroy(wall);
+
+        // Q while paused lets time run during the fade to the title; the coppa no longer chases.
+        Player_Controller.pauseflag = 2;
+        body.velocity = Vector3.zero;
+        EngineHost.Frames(2);
+        Assert.Equal(Vector3.zero, body.velocity);
+        Player_Controller.pauseflag = 0;
 
         coppa.MinPosition = new Vector2(-100f, 6f);
         EngineHost.Frame();
@@ -272,6 +280,7 @@ public class EnemyBossTests : GameTest
         }
         Shoot(boss, 1);
         EngineHost.Seconds(1f);
+        Assert.Equal(0f, Flat(body.velocity), 3);
         GameObject[] shots = GameObject.FindGameObjectsWithTag("ball2");
         Assert.InRange(Volleys(), 8, 10);
         Assert.Equal(2 * Volleys(), shots.Length);

@@ -65,6 +65,12 @@ public class GimmickTests : GameTest
         Assert.True(touch.transform.position.x > 0.5f);
         Assert.True(waiting.transform.position.x > 0.5f);
         Assert.True(waiting.GetComponent<AudioSource>().isPlaying);
+        // Mode 1 stops at its limit until the player touches it again.
+        EngineHost.Seconds(1f);
+        Assert.Equal(2f - 0.0005f, touch.transform.position.x, 3);
+        Hit(touch, player, "OnCollisionStay");
+        EngineHost.Seconds(1.2f);
+        Assert.True(touch.transform.position.x < 1.5f);
 
         GameObject go = new GameObject("moveblock2");
         Rigidbody body = go.AddComponent<Rigidbody>();

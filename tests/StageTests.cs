@@ -81,18 +81,26 @@ public class StageTests : GameTest
         EngineHost.Frames(60);
 
         body.velocity = Vector3.zero;
+        GameObject floor = Solid("floor");
+        floor.transform.position = player.transform.position + new Vector3(0f, -0.6f, 0f);
         Tap(KeyCode.Z);
         EngineHost.Frame();
         Assert.Equal(8f, body.velocity.y);
+        // Landed again, Z waits out the 0.33 s cooldown; in the air it does nothing.
+        body.velocity = Vector3.zero;
+        floor.transform.position = player.transform.position + new Vector3(0f, -0.6f, 0f);
+        EngineHost.Frame();
+        Tap(KeyCode.Z);
+        EngineHost.Frame();
+        Assert.Equal(0f, body.velocity.y);
+        EngineHost.Seconds(0.4f);
         Tap(KeyCode.Z);
         EngineHost.Frame();
         Assert.Equal(8f, body.velocity.y);
         EngineHost.Seconds(0.4f);
-        player.GetComponent<SphereCollider>().enabled = false;
         Tap(KeyCode.Z);
         EngineHost.Frame();
         Assert.Equal(8f, body.velocity.y);
-        player.GetComponent<SphereCollider>().enabled = true;
 
         foreach ((string spring, float jump) in new[] { ("spring_jump", 16f), ("spring_jump2", 32f) })
         {
@@ -119,7 +127,6 @@ public class StageTests : GameTest
         GameObject balloon = Solid("balloon_player");
         Hit(player, balloon);
         Assert.Same(player.transform, balloon.transform.parent);
-        player.GetComponent<SphereCollider>().enabled = false;
         body.velocity = Vector3.zero;
         Tap(KeyCode.Z);
         EngineHost.Frame();
@@ -486,6 +493,11 @@ public class StageTests : GameTest
         Assert.False(Text("Text_StageTitle").enabled);
 
         Rigidbody body = Body(player);
+        Solid("floor").transform.position = new Vector3(0f, -0.6f, 0f);
+        Tap(KeyCode.Z);
+        EngineHost.Frame();
+        Assert.Equal(13f, body.velocity.y);
+        EngineHost.Seconds(0.2f);
         Tap(KeyCode.Z);
         EngineHost.Frame();
         Assert.Equal(13f, body.velocity.y);

@@ -105,9 +105,9 @@ namespace UnityEngine
         static System.Collections.Generic.IEnumerable<Collider> Colliders =>
             EngineHost.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Collider>().Where(c => c.enabled).ToList();
 
-        // True when an enabled collider's object lies within radius of position.
-        public static bool CheckSphere(Vector3 position, float radius) =>
-            Colliders.Any(c => Vector3.Distance(c.transform.position, position) <= radius);
+        // The enabled colliders whose objects lie within radius of position, the caller's own too.
+        public static Collider[] OverlapSphere(Vector3 position, float radius) =>
+            Colliders.Where(c => Vector3.Distance(c.transform.position, position) <= radius).ToArray();
 
         public static bool Linecast(Vector3 start, Vector3 end) => Linecast(start, end, out _);
 
