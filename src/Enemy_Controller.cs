@@ -159,7 +159,7 @@ public class Enemy_Controller : MonoBehaviour
 							jumpflag = 1;
 						}
 						// 壁を越えた後、床についたらジャンプ可能
-						if (Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject) && jumpflag == 1 && forwardhit)
+						if (jumpflag == 1 && forwardhit && Physics.OverlapSphere(transform.position, spherescale).Any(c => c.gameObject != gameObject))
 						{
 							jumpflag = 0;
 						}
