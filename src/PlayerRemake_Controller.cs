@@ -200,14 +200,13 @@ public class PlayerRemake_Controller : MonoBehaviour
 		//制限時間の設定
 		stagetime_f *= 60;
 		// Time is counted in 60ths of a second; the extra 59 ticks make the display round up, so a
-		// 2-minute stage (7200+59=7259) shows 02:00 until a full minute has passed, not 01:59 at
-		// once.
+		// 2-minute stage (7200+59=7259) shows 02:00 for its first second, not 01:59 at once.
 		stagetime_f += 59;
-		// Display shows minutes:seconds despite the names, since 3600 ticks are one minute and 60
-		// ticks one second; e.g. 7259 shows 02:00.
-		int hour = (int)stagetime_f / 3600;
-		int min = ((int)stagetime_f / 60) % 60;
-		timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + hour.ToString("D2") + ":" + min.ToString("D2");
+		// Display shows minutes:seconds, since 3600 ticks are one minute and 60 ticks one second;
+		// e.g. 7259 shows 02:00.
+		int min = (int)stagetime_f / 3600;
+		int sec = ((int)stagetime_f / 60) % 60;
+		timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + min.ToString("D2") + ":" + sec.ToString("D2");
 
 		timefewflag = 0;
 
@@ -702,9 +701,9 @@ public class PlayerRemake_Controller : MonoBehaviour
 	//タイマー制御
 	void TimerProcess()
 	{
-		int hour = (int)stagetime_f / 3600;
-		int min = ((int)stagetime_f / 60) % 60;
-		timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + hour.ToString("D2") + ":" + min.ToString("D2");
+		int min = (int)stagetime_f / 3600;
+		int sec = ((int)stagetime_f / 60) % 60;
+		timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + min.ToString("D2") + ":" + sec.ToString("D2");
 
 		if (stagestartflag == 1 && missflag == 0 && stageclearflag == 0 && pauseflag == 0)
 		{

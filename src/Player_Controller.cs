@@ -308,10 +308,10 @@ public class Player_Controller : MonoBehaviour
         stagetime_f *= 60;
         stagetime_f += 59f;
         // Because the unit is a tick, dividing by 3600 gives whole minutes and (/60)%60 gives
-        // seconds, despite the variable names.
-        var _stagetime_hour = (int)stagetime_f / 3600;
-        var _stagetime_minute = ((int)stagetime_f / 60) % 60;
-        timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + _stagetime_hour.ToString("D2") + ":" + _stagetime_minute.ToString("D2");
+        // seconds.
+        var _stagetime_minute = (int)stagetime_f / 3600;
+        var _stagetime_second = ((int)stagetime_f / 60) % 60;
+        timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + _stagetime_minute.ToString("D2") + ":" + _stagetime_second.ToString("D2");
 
         timefewflag = 0;
         // 1800 ticks is 30 seconds. A stage that starts with 30 seconds or less speeds up the
@@ -1126,9 +1126,9 @@ public class Player_Controller : MonoBehaviour
     //タイマーの動き制御
     private void TimerProcess()
     {
-        var _stagetime_hour = (int)stagetime_f / 3600;
-        var _stagetime_minute = ((int)stagetime_f / 60) % 60;
-        timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + _stagetime_hour.ToString("D2") + ":" + _stagetime_minute.ToString("D2");
+        var _stagetime_minute = (int)stagetime_f / 3600;
+        var _stagetime_second = ((int)stagetime_f / 60) % 60;
+        timetext_obj.GetComponent<Text>().text = Language_Controller.msd_time + _stagetime_minute.ToString("D2") + ":" + _stagetime_second.ToString("D2");
 
         if (stagestartflag == 1 && missflag == 0 && stageclearflag == 0 && pauseflag == 0 && timestopflag == 0)
         {
