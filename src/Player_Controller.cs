@@ -203,57 +203,56 @@ public class Player_Controller : MonoBehaviour
         pausecontrol_obj.GetComponent<Text>().text = Language_Controller.msd_pause_control;
 
         //ボスの名前
-        if ((bool)GameObject.Find("Text_BossName") && stageid == 10)
+        if (GameObject.Find("Text_BossName") && stageid == 10)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugecoppa;
         }
-        else if ((bool)GameObject.Find("Text_BossName") && stageid == 20)
+        else if (GameObject.Find("Text_BossName") && stageid == 20)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugecoppaex;
         }
-        else if ((bool)GameObject.Find("Text_BossName") && stageid == 30)
+        else if (GameObject.Find("Text_BossName") && stageid == 30)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugeeyeghost;
         }
-        else if ((bool)GameObject.Find("Text_BossName") && stageid == 40)
+        else if (GameObject.Find("Text_BossName") && stageid == 40)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugeeyeghostex;
         }
-        else if ((bool)GameObject.Find("Text_BossName") && stageid == 50)
+        else if (GameObject.Find("Text_BossName") && stageid == 50)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugethorn;
         }
-        else if ((bool)GameObject.Find("Text_BossName") && stageid == 60)
+        else if (GameObject.Find("Text_BossName") && stageid == 60)
         {
             bossname_obj.GetComponent<Text>().text = Language_Controller.msd_hugethornex;
         }
         //ケーキ数を調べる
-        GameObject[] gameObjectsWithTagCheck = GameObject.FindGameObjectsWithTag("cake");
-        cake_num = gameObjectsWithTagCheck.Length;
+        GameObject[] tmpobjchk = GameObject.FindGameObjectsWithTag("cake");
+        cake_num = tmpobjchk.Length;
 
         //ケーキの見た目変更
         for (int i = 0; i < cake_num; i++)
         {
             if (cakeid <= 0)
             {
-                gameObjectsWithTagCheck[i].GetComponent<MeshFilter>().mesh = Cake1;
-                gameObjectsWithTagCheck[i].GetComponent<MeshRenderer>().material = Cake1_Mat;
+                tmpobjchk[i].GetComponent<MeshFilter>().mesh = Cake1;
+                tmpobjchk[i].GetComponent<MeshRenderer>().material = Cake1_Mat;
             }
             else if (cakeid == 1)
             {
-                gameObjectsWithTagCheck[i].GetComponent<MeshFilter>().mesh = Cake2;
-                gameObjectsWithTagCheck[i].GetComponent<MeshRenderer>().material = Cake2_Mat;
+                tmpobjchk[i].GetComponent<MeshFilter>().mesh = Cake2;
+                tmpobjchk[i].GetComponent<MeshRenderer>().material = Cake2_Mat;
             }
             else if (cakeid >= 2)
             {
-                gameObjectsWithTagCheck[i].GetComponent<MeshFilter>().mesh = Cake3;
-                gameObjectsWithTagCheck[i].GetComponent<MeshRenderer>().material = Cake3_Mat;
+                tmpobjchk[i].GetComponent<MeshFilter>().mesh = Cake3;
+                tmpobjchk[i].GetComponent<MeshRenderer>().material = Cake3_Mat;
             }
         }
 
         // 大砲の数を調べる
-        var gameObjectsWithTag = GameObject.FindGameObjectsWithTag("cannon");
-        cannon_num = gameObjectsWithTag.Length;
+        cannon_num = GameObject.FindGameObjectsWithTag("cannon").Length;
         cannon_num_def = cannon_num;
 
         //大砲の座標を調べる
@@ -334,11 +333,11 @@ public class Player_Controller : MonoBehaviour
 
         //ライフ設定
         nowlife = SaveData_Controller.save_nowlife;
-        var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
+        var tmprect = life_obj.GetComponent<RawImage>().uvRect;
         // The life image is a strip of 4 frames picked by uvRect.x = life/4. For example, 3 lives
         // gives 0.75 and 0 gives 0.0. Every life change in this class redoes this step.
-        wk_vec1.x = nowlife / 4.0f;
-        life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+        tmprect.x = nowlife / 4.0f;
+        life_obj.GetComponent<RawImage>().uvRect = tmprect;
 
         damagecount = 0f;
     }
@@ -348,13 +347,13 @@ public class Player_Controller : MonoBehaviour
     {
         if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0 && pauseflag == 0)
         {
-            var _vec1 = GetComponent<Rigidbody>().velocity;
+            var tmpvel = GetComponent<Rigidbody>().velocity;
             //何かの足場とぶつかっている場合
             if (collision.gameObject.name == "spring_jump")
             {
                 // A spring only launches when the player is grounded or falling (y speed at most
                 // 0.01). This stops a launch while the player is still rising.
-                if ((jumpflag == 2 || jumpflag == 0) && _vec1.y <= 0.01f)
+                if ((jumpflag == 2 || jumpflag == 0) && tmpvel.y <= 0.01f)
                 {
                     jumpflag = 3; //着地時にジャンプしている＝大ジャンプ
                 }
@@ -362,7 +361,7 @@ public class Player_Controller : MonoBehaviour
 
             if (collision.gameObject.name == "spring_jump2")
             {
-                if ((jumpflag == 2 || jumpflag == 0) && _vec1.y <= 0.01f)
+                if ((jumpflag == 2 || jumpflag == 0) && tmpvel.y <= 0.01f)
                 {
                     jumpflag = 5; //着地時にジャンプしている＝特大ジャンプ
                 }
@@ -426,9 +425,9 @@ public class Player_Controller : MonoBehaviour
                 if (missflag == 0)
                 {
                     nowlife = 0;
-                    var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-                    wk_vec1.x = nowlife / 4.0f;
-                    life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+                    var tmprect = life_obj.GetComponent<RawImage>().uvRect;
+                    tmprect.x = nowlife / 4.0f;
+                    life_obj.GetComponent<RawImage>().uvRect = tmprect;
                     Miss(0);
                     GetComponent<AudioSource>().PlayOneShot(se_damage);
                 }
@@ -524,12 +523,11 @@ public class Player_Controller : MonoBehaviour
             {
                 other.gameObject.SetActive(false);
                 cake_count = 0;
-                var _num = GameObject.FindGameObjectsWithTag("cake").Length;
                 // The collected count is worked out again from the cakes still present rather than
                 // incremented. The touched cake is deactivated first, so the tag search no longer
                 // finds it. For example, 10 cakes with 7 left gives 3. Because of this, repeated
                 // trigger calls on the same cake cannot count it twice.
-                cake_count = -_num + cake_num;
+                cake_count = cake_num - GameObject.FindGameObjectsWithTag("cake").Length;
                 caketext_obj.GetComponent<Text>().text = Language_Controller.msd_cake + cake_count.ToString("D") + "/" + cake_num.ToString("D");
                 GetComponent<AudioSource>().PlayOneShot(se_item);
             }
@@ -538,9 +536,9 @@ public class Player_Controller : MonoBehaviour
             {
                 other.gameObject.SetActive(false);
                 nowlife = 3;
-                var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-                wk_vec1.x = nowlife / 4.0f;
-                life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+                var tmprect = life_obj.GetComponent<RawImage>().uvRect;
+                tmprect.x = nowlife / 4.0f;
+                life_obj.GetComponent<RawImage>().uvRect = tmprect;
                 GetComponent<AudioSource>().PlayOneShot(se_item);
             }
 
@@ -632,7 +630,7 @@ public class Player_Controller : MonoBehaviour
 
         if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0)
         {
-            if ((bool)Input.GetKeyDown(KeyCode.Tab))
+            if (Input.GetKeyDown(KeyCode.Tab))
             {
                 // Tab switches pauseflag between 0 and 1. Value 2 means the player is quitting to
                 // the title, and it blocks any further toggling.
@@ -665,7 +663,7 @@ public class Player_Controller : MonoBehaviour
 
             // Q is also used for the quality shortcuts above. Here it only quits when pressed
             // while paused.
-            if (pauseflag == 1 && (bool)Input.GetKeyDown(KeyCode.Q))
+            if (pauseflag == 1 && Input.GetKeyDown(KeyCode.Q))
             {
                 pauseflag = 2;
                 pause_obj.GetComponent<Text>().enabled = false;
@@ -824,14 +822,14 @@ public class Player_Controller : MonoBehaviour
         now_rotation += add_rotation;
 
         //強制ミス処理
-        var _vec2 = transform.position;
+        var tmppos = transform.position;
         // Dropping below y = -5 counts as a fall.
-        if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0 && _vec2.y < -5f)
+        if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0 && tmppos.y < -5f)
         {
             nowlife = 0;
-            var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-            wk_vec1.x = nowlife / 4.0f;
-            life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+            var tmprect = life_obj.GetComponent<RawImage>().uvRect;
+            tmprect.x = nowlife / 4.0f;
+            life_obj.GetComponent<RawImage>().uvRect = tmprect;
             Miss(1); //落ちた
         }
 
@@ -847,37 +845,37 @@ public class Player_Controller : MonoBehaviour
 
         // Position is held within a fixed box. The -500 floor is far below the fall line at -5, so
         // it only limits a body that keeps falling after a miss.
-        if (_vec2.x < -5000f)
+        if (tmppos.x < -5000f)
         {
-            _vec2.x = -5000f;
+            tmppos.x = -5000f;
         }
 
-        if (_vec2.x > 5000f)
+        if (tmppos.x > 5000f)
         {
-            _vec2.x = 5000f;
+            tmppos.x = 5000f;
         }
 
-        if (_vec2.y < -500f)
+        if (tmppos.y < -500f)
         {
-            _vec2.y = -500f;
+            tmppos.y = -500f;
         }
 
-        if (_vec2.y > 10000f)
+        if (tmppos.y > 10000f)
         {
-            _vec2.y = 10000f;
+            tmppos.y = 10000f;
         }
 
-        if (_vec2.z < -5000f)
+        if (tmppos.z < -5000f)
         {
-            _vec2.z = -5000f;
+            tmppos.z = -5000f;
         }
 
-        if (_vec2.z > 5000)
+        if (tmppos.z > 5000)
         {
-            _vec2.z = 5000f;
+            tmppos.z = 5000f;
         }
 
-        transform.position = _vec2;
+        transform.position = tmppos;
     }
 
     private void PlayerMove()
@@ -917,7 +915,7 @@ public class Player_Controller : MonoBehaviour
 
             if (beltconveyorflag == 3)
             {
-                GetComponent<Rigidbody>().AddForce(1.5f, 0, -0, ForceMode.Impulse);
+                GetComponent<Rigidbody>().AddForce(1.5f, 0, 0, ForceMode.Impulse);
             }
 
             // The jump request from Update is applied in the physics step. Jump flag values are: 1
@@ -945,14 +943,14 @@ public class Player_Controller : MonoBehaviour
 
             if (balloonflag == 1)
             {
-                var _vec1 = GetComponent<Rigidbody>().velocity;
+                var tmpvel = GetComponent<Rigidbody>().velocity;
 
-                if (_vec1.y > 10f)
+                if (tmpvel.y > 10f)
                 {
-                    _vec1.y = 10f;
+                    tmpvel.y = 10f;
                 }
 
-                GetComponent<Rigidbody>().velocity = _vec1;
+                GetComponent<Rigidbody>().velocity = tmpvel;
             }
 
             //パッコの足の速さ調節
@@ -997,10 +995,9 @@ public class Player_Controller : MonoBehaviour
                     cannon_count = 0f;
                     cannon_count2 = 0f;
                     cannonflag = 0;
-                    var wk_obj = GameObject.FindGameObjectsWithTag("ball");
-                    foreach (var i in wk_obj)
+                    foreach (var obj in GameObject.FindGameObjectsWithTag("ball"))
                     {
-                        Destroy(i);
+                        Destroy(obj);
                     }
 
                     cannon_now_go.GetComponent<MeshRenderer>().enabled = false;
@@ -1044,11 +1041,11 @@ public class Player_Controller : MonoBehaviour
     //カメラの動き制御
     private void CameraProcess()
     {
-        var _vec4 = camera_obj.transform.position;
+        var campos = camera_obj.transform.position;
 
-        var _vec3 = camera_obj.transform.eulerAngles;
+        var camrot = camera_obj.transform.eulerAngles;
 
-        var _vec5 = transform.position;
+        var nowpos = transform.position;
 
         // While playing, the stored heading follows the body. After a miss, it is frozen so the
         // camera does not spin with the tumbling body.
@@ -1063,25 +1060,25 @@ public class Player_Controller : MonoBehaviour
             {
                 // The chase camera sits 7 units behind the heading and 3 units up, pitched 15
                 // degrees. Holding X puts it in front, looking back.
-                _vec4.x = (-Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + _vec5.x;
-                _vec4.y = transform.position.y + 3f;
-                _vec4.z = (-Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + _vec5.z;
-                _vec3.x = 15;
-                _vec3.y = now_rotation.y;
-                _vec3.z = 0;
-                camera_obj.transform.position = _vec4;
-                camera_obj.transform.eulerAngles = _vec3;
+                campos.x = (-Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.x;
+                campos.y = transform.position.y + 3f;
+                campos.z = (-Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.z;
+                camrot.x = 15;
+                camrot.y = now_rotation.y;
+                camrot.z = 0;
+                camera_obj.transform.position = campos;
+                camera_obj.transform.eulerAngles = camrot;
             }
             else
             {
-                _vec4.x = (Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + _vec5.x;
-                _vec4.y = transform.position.y + 3f;
-                _vec4.z = (Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + _vec5.z;
-                _vec3.x = 15;
-                _vec3.y = now_rotation.y + 180;
-                _vec3.z = 0;
-                camera_obj.transform.position = _vec4;
-                camera_obj.transform.eulerAngles = _vec3;
+                campos.x = (Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.x;
+                campos.y = transform.position.y + 3f;
+                campos.z = (Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.z;
+                camrot.x = 15;
+                camrot.y = now_rotation.y + 180;
+                camrot.z = 0;
+                camera_obj.transform.position = campos;
+                camera_obj.transform.eulerAngles = camrot;
             }
 
             // If anything is between the player and the camera, the camera moves to 99% of the way
@@ -1089,37 +1086,37 @@ public class Player_Controller : MonoBehaviour
             // it does not clip through walls.
             if (Physics.Linecast(transform.position + Vector3.up, camera_obj.transform.position, out RaycastHit hit))
             {
-                _vec4 = Vector3.Lerp(camera_obj.transform.position, hit.point, 0.99f);
-                _vec4 += hit.normal / 2.5f;
+                campos = Vector3.Lerp(camera_obj.transform.position, hit.point, 0.99f);
+                campos += hit.normal / 2.5f;
             }
 
-            camera_obj.transform.position = _vec4;
+            camera_obj.transform.position = campos;
         }
         else if (cameramode == 1)
         {
             // Mode 1 is first person. Mode 2 is the same view raised 3 units and pitched 45
             // degrees down. Mode 3 is pitched 75 degrees up. None of these modes checks for walls.
-            _vec4 = _vec5;
-            _vec3 = transform.eulerAngles;
-            camera_obj.transform.position = _vec4;
-            camera_obj.transform.eulerAngles = _vec3;
+            campos = nowpos;
+            camrot = transform.eulerAngles;
+            camera_obj.transform.position = campos;
+            camera_obj.transform.eulerAngles = camrot;
         }
         else if (cameramode == 2)
         {
-            _vec4 = _vec5;
-            _vec3 = transform.eulerAngles;
-            _vec4.y += 3;
-            _vec3.x += 45;
-            camera_obj.transform.position = _vec4;
-            camera_obj.transform.eulerAngles = _vec3;
+            campos = nowpos;
+            camrot = transform.eulerAngles;
+            campos.y += 3;
+            camrot.x += 45;
+            camera_obj.transform.position = campos;
+            camera_obj.transform.eulerAngles = camrot;
         }
         else if (cameramode == 3)
         {
-            _vec4 = _vec5;
-            _vec3 = transform.eulerAngles;
-            _vec3.x -= 75;
-            camera_obj.transform.position = _vec4;
-            camera_obj.transform.eulerAngles = _vec3;
+            campos = nowpos;
+            camrot = transform.eulerAngles;
+            camrot.x -= 75;
+            camera_obj.transform.position = campos;
+            camera_obj.transform.eulerAngles = camrot;
         }
     }
 
@@ -1141,9 +1138,9 @@ public class Player_Controller : MonoBehaviour
             if (stagetime_f <= 0f)
             {
                 nowlife = 0;
-                var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-                wk_vec1.x = nowlife / 4.0f;
-                life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+                var tmprect = life_obj.GetComponent<RawImage>().uvRect;
+                tmprect.x = nowlife / 4.0f;
+                life_obj.GetComponent<RawImage>().uvRect = tmprect;
                 GetComponent<AudioSource>().PlayOneShot(se_timeout);
                 Miss(2);
             }
@@ -1201,7 +1198,7 @@ public class Player_Controller : MonoBehaviour
 
                 if (stageprocessmode == 0)
                 {
-                    if ((bool)Input.GetKeyDown(KeyCode.Z))
+                    if (Input.GetKeyDown(KeyCode.Z))
                     {
                         Fade_Controller.next_scene_id = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
                         Fade_Controller.fade_flag = 2;
@@ -1212,7 +1209,7 @@ public class Player_Controller : MonoBehaviour
                         }
                     }
 
-                    if ((bool)Input.GetKeyDown(KeyCode.X))
+                    if (Input.GetKeyDown(KeyCode.X))
                     {
                         Fade_Controller.next_scene_id = "titlescreen";
                         Fade_Controller.fade_flag = 2;
@@ -1225,7 +1222,7 @@ public class Player_Controller : MonoBehaviour
                 }
                 else
                 {
-                    if ((bool)Input.GetKeyDown(KeyCode.Z))
+                    if (Input.GetKeyDown(KeyCode.Z))
                     {
                         Fade_Controller.next_scene_id = "stageselect";
                         Fade_Controller.fade_flag = 2;
@@ -1251,19 +1248,18 @@ public class Player_Controller : MonoBehaviour
             {
                 nextstage_obj.GetComponent<Text>().enabled = true;
 
-                if ((bool)Input.GetKeyDown(KeyCode.Z))
+                if (Input.GetKeyDown(KeyCode.Z))
                 {
                     if (stageprocessmode == 0)
                     {
                         var _nextstagename = "";
-                        var _nextstageno = stageid + 1;
 
                         // The scene name for the next stage is built as "stage" plus the number.
                         // Stage 60 leads to the all-clear scene. Any stageid outside 1..60 leaves
                         // the name empty.
                         if (stageid >= 1 && stageid <= 59)
                         {
-                            _nextstagename = "stage" + _nextstageno;
+                            _nextstagename = "stage" + (stageid + 1);
                         }
                         else if (stageid == 60)
                         {
@@ -1287,7 +1283,7 @@ public class Player_Controller : MonoBehaviour
 
                 // Going back to stage select with X is only offered on a normal run before the
                 // last stage.
-                if (stageprocessmode == 0 && stageid <= 59 && (bool)Input.GetKeyDown(KeyCode.X))
+                if (stageprocessmode == 0 && stageid <= 59 && Input.GetKeyDown(KeyCode.X))
                 {
                     Fade_Controller.next_scene_id = "stageselect";
                     Fade_Controller.fade_flag = 2;
@@ -1418,9 +1414,9 @@ public class Player_Controller : MonoBehaviour
                 nowlife = 0;
             }
 
-            var wk_vec1 = life_obj.GetComponent<RawImage>().uvRect;
-            wk_vec1.x = nowlife / 4.0f;
-            life_obj.GetComponent<RawImage>().uvRect = wk_vec1;
+            var tmprect = life_obj.GetComponent<RawImage>().uvRect;
+            tmprect.x = nowlife / 4.0f;
+            life_obj.GetComponent<RawImage>().uvRect = tmprect;
 
             if (nowlife == 0)
             {
