@@ -578,7 +578,7 @@ public class PlayerRemake_Controller : MonoBehaviour
 		if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0 && pauseflag == 0)
 		{
 			//プレイヤーを前に進ませる
-			GetComponent<Rigidbody>().AddForce(Mathf.Sin(now_rotation.y / 57.29578f) * nowspeed, 0, Mathf.Cos(now_rotation.y / 57.29578f) * nowspeed);
+			GetComponent<Rigidbody>().AddForce(Mathf.Sin(now_rotation.y / Mathf.Rad2Deg) * nowspeed, 0, Mathf.Cos(now_rotation.y / Mathf.Rad2Deg) * nowspeed);
 
 			// Adds a share of the moving platform's speed so the player is carried; horizontal
 			// velocity is then damped by 5% each step to cap drift.
@@ -638,9 +638,9 @@ public class PlayerRemake_Controller : MonoBehaviour
 			{
 				// Camera sits 7 units behind and 3 above the player; with the X key it moves in
 				// front and turns 180 degrees.
-				campos.x = -Mathf.Sin(now_rotation.y * 3.1415926535f / 180.0f) * 7 + nowpos.x;
+				campos.x = -Mathf.Sin(now_rotation.y * Mathf.PI / 180.0f) * 7 + nowpos.x;
 				campos.y = (transform.position.y) + 3;
-				campos.z = -Mathf.Cos(now_rotation.y * 3.1415926535f / 180.0f) * 7 + nowpos.z;
+				campos.z = -Mathf.Cos(now_rotation.y * Mathf.PI / 180.0f) * 7 + nowpos.z;
 
 				camrot.x = 15;
 				camrot.y = now_rotation.y;
@@ -651,9 +651,9 @@ public class PlayerRemake_Controller : MonoBehaviour
 
 			if (backcameraflag)
 			{
-				campos.x = Mathf.Sin(now_rotation.y * 3.1415926535f / 180.0f) * 7 + nowpos.x;
+				campos.x = Mathf.Sin(now_rotation.y * Mathf.PI / 180.0f) * 7 + nowpos.x;
 				campos.y = (transform.position.y) + 3;
-				campos.z = Mathf.Cos(now_rotation.y * 3.1415926535f / 180.0f) * 7 + nowpos.z;
+				campos.z = Mathf.Cos(now_rotation.y * Mathf.PI / 180.0f) * 7 + nowpos.z;
 				camrot.x = 15;
 				camrot.y = now_rotation.y + 180;
 				camrot.z = 0;

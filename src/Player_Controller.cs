@@ -882,10 +882,10 @@ public class Player_Controller : MonoBehaviour
     {
         if (missflag == 0 && stagestartflag == 1 && stageclearflag == 0 && pauseflag == 0)
         {
-            // 57.29578 is degrees per radian. The heading in degrees becomes a world-space push
+            // Rad2Deg is degrees per radian. The heading in degrees becomes a world-space push
             // along x and z.
-            GetComponent<Rigidbody>().AddForce(Mathf.Sin(now_rotation.y / 57.29578f) * nowspeed, 0,
-                Mathf.Cos(now_rotation.y / 57.29578f) * nowspeed);
+            GetComponent<Rigidbody>().AddForce(Mathf.Sin(now_rotation.y / Mathf.Rad2Deg) * nowspeed, 0,
+                Mathf.Cos(now_rotation.y / Mathf.Rad2Deg) * nowspeed);
 
             // Platform movement is added, then horizontal speed is cut by 5% per physics step,
             // which acts as ground friction.
@@ -975,11 +975,11 @@ public class Player_Controller : MonoBehaviour
                     go.GetComponent<Rigidbody>().useGravity = false;
                     go.GetComponent<Rigidbody>().AddForce(
                         Mathf.Sin(go.transform.eulerAngles.y /
-                                  57.29578f) *
+                                  Mathf.Rad2Deg) *
                         50000,
                         -500,
                         Mathf.Cos(go.transform.eulerAngles.y /
-                                  57.29578f) *
+                                  Mathf.Rad2Deg) *
                         50000);
                     cannon_count = 0f;
                     GetComponent<AudioSource>().PlayOneShot(se_cannon);
@@ -1060,9 +1060,9 @@ public class Player_Controller : MonoBehaviour
             {
                 // The chase camera sits 7 units behind the heading and 3 units up, pitched 15
                 // degrees. Holding X puts it in front, looking back.
-                campos.x = (-Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.x;
+                campos.x = (-Mathf.Sin(now_rotation.y * Mathf.PI / 180) * 7f) + nowpos.x;
                 campos.y = transform.position.y + 3f;
-                campos.z = (-Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.z;
+                campos.z = (-Mathf.Cos(now_rotation.y * Mathf.PI / 180) * 7f) + nowpos.z;
                 camrot.x = 15;
                 camrot.y = now_rotation.y;
                 camrot.z = 0;
@@ -1071,9 +1071,9 @@ public class Player_Controller : MonoBehaviour
             }
             else
             {
-                campos.x = (Mathf.Sin(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.x;
+                campos.x = (Mathf.Sin(now_rotation.y * Mathf.PI / 180) * 7f) + nowpos.x;
                 campos.y = transform.position.y + 3f;
-                campos.z = (Mathf.Cos(now_rotation.y * 3.1415927f / 180) * 7f) + nowpos.z;
+                campos.z = (Mathf.Cos(now_rotation.y * Mathf.PI / 180) * 7f) + nowpos.z;
                 camrot.x = 15;
                 camrot.y = now_rotation.y + 180;
                 camrot.z = 0;

@@ -89,6 +89,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = System.MathF.PI;
         public const float Rad2Deg = 57.29578f;
         public static float Sin(float f) => System.MathF.Sin(f);
         public static float Cos(float f) => System.MathF.Cos(f);
