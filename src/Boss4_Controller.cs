@@ -86,9 +86,7 @@ public class Boss4_Controller : MonoBehaviour
                 // units or more away; flags 3 and 4 mirror 1 and 2.
                 if (beam_flag == 0 && beam_time > 0.0625f)
                 {
-                    var player = obj_pacco.transform.position;
-                    var self = transform.position;
-                    if (Vector3.Distance(player, self) >= 10.0f)
+                    if (Vector3.Distance(obj_pacco.transform.position, transform.position) >= 10.0f)
                     {
                         beam_flag = 3;
                     }
@@ -132,23 +130,23 @@ public class Boss4_Controller : MonoBehaviour
             if (beam_flag == 1)
             {
                 // Spawn under beam_gen with local placement, so the shot starts at the emitter.
-                GameObject B = (GameObject)Object.Instantiate(obj_beam, trans_huge_eye_ghost.transform, false);
-                B.name = "huge-eye-ghost-beam";
-                B.AddComponent<Rigidbody>();
-                B.GetComponent<Rigidbody>().useGravity = false;
-                B.GetComponent<MeshRenderer>().enabled = true;
-                B.AddComponent<SphereCollider>();
+                GameObject obj_ball = (GameObject)Instantiate(obj_beam, trans_huge_eye_ghost.transform, false);
+                obj_ball.name = "huge-eye-ghost-beam";
+                obj_ball.AddComponent<Rigidbody>();
+                obj_ball.GetComponent<Rigidbody>().useGravity = false;
+                obj_ball.GetComponent<MeshRenderer>().enabled = true;
+                obj_ball.AddComponent<SphereCollider>();
                 // The cannonball script deletes the shot when it touches the stage, a moveblock, a
                 // cannon, a cake or a heart.
-                B.AddComponent<CannonBall_Controller>();
-                B.GetComponent<Rigidbody>().mass = 50.0f;
-                B.GetComponent<Rigidbody>().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
-                float px = obj_pacco.transform.position.x - B.transform.position.x;
-                float py = obj_pacco.transform.position.y - B.transform.position.y;
-                float pz = obj_pacco.transform.position.z - B.transform.position.z;
+                obj_ball.AddComponent<CannonBall_Controller>();
+                obj_ball.GetComponent<Rigidbody>().mass = 50.0f;
+                obj_ball.GetComponent<Rigidbody>().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
+                float px = obj_pacco.transform.position.x - obj_ball.transform.position.x;
+                float py = obj_pacco.transform.position.y - obj_ball.transform.position.y;
+                float pz = obj_pacco.transform.position.z - obj_ball.transform.position.z;
                 // Force grows with distance to the player, so far shots are pushed harder rather
                 // than flying at a fixed speed.
-                B.GetComponent<Rigidbody>().AddForce(px * 1500, py * 1500, pz * 1500);
+                obj_ball.GetComponent<Rigidbody>().AddForce(px * 1500, py * 1500, pz * 1500);
                 beam_flag = 2;
                 beam_time = 0.0f;
 
@@ -164,20 +162,20 @@ public class Boss4_Controller : MonoBehaviour
             }
             else if (beam_flag == 3)
             {
-                GameObject B = (GameObject)Object.Instantiate(obj_beam, trans_huge_eye_ghost.transform, false);
-                B.name = "huge-eye-ghost-beam";
-                B.AddComponent<Rigidbody>();
-                B.GetComponent<Rigidbody>().useGravity = false;
-                B.GetComponent<MeshRenderer>().enabled = true;
-                B.AddComponent<SphereCollider>();
-                B.AddComponent<CannonBall_Controller>();
-                B.GetComponent<Rigidbody>().mass = 2000.0f;
-                B.GetComponent<Rigidbody>().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
-                float px = obj_pacco.transform.position.x - B.transform.position.x;
-                float py = obj_pacco.transform.position.y - B.transform.position.y;
-                float pz = obj_pacco.transform.position.z - B.transform.position.z;
+                GameObject obj_ball = (GameObject)Instantiate(obj_beam, trans_huge_eye_ghost.transform, false);
+                obj_ball.name = "huge-eye-ghost-beam";
+                obj_ball.AddComponent<Rigidbody>();
+                obj_ball.GetComponent<Rigidbody>().useGravity = false;
+                obj_ball.GetComponent<MeshRenderer>().enabled = true;
+                obj_ball.AddComponent<SphereCollider>();
+                obj_ball.AddComponent<CannonBall_Controller>();
+                obj_ball.GetComponent<Rigidbody>().mass = 2000.0f;
+                obj_ball.GetComponent<Rigidbody>().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
+                float px = obj_pacco.transform.position.x - obj_ball.transform.position.x;
+                float py = obj_pacco.transform.position.y - obj_ball.transform.position.y;
+                float pz = obj_pacco.transform.position.z - obj_ball.transform.position.z;
                 // Heavier (2000) and pushed with far greater force than the normal shot.
-                B.GetComponent<Rigidbody>().AddForce(px * 200000, py * 200000, pz * 200000);
+                obj_ball.GetComponent<Rigidbody>().AddForce(px * 200000, py * 200000, pz * 200000);
                 beam_flag = 4;
                 beam_time = 0.0f;
 
